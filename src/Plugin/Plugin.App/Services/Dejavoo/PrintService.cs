@@ -177,7 +177,7 @@ public class PrintService : IPrintService
         }
         catch (Exception ex)
         {
-            _logger.Error(ex, "[{ModuleName}][{MethodName}]: {ErrorMessage}", nameof(PrintService), nameof(PrintInfo), ex.Message);
+            _logger.Error(ex, "[{ModuleName}][{MethodName}]: {ErrorMessage}", nameof(PrintService), nameof(TryPrintCopyOrderReceipt), ex.Message);
         }
     }
 
