@@ -121,4 +121,21 @@ public class PluginTests
         Assert.Contains("left=\"Message:\" right=\"Approved\"", Printed(2));
         Assert.Contains("right=\"$12.50\"", Printed(2));
     }
+
+    [Fact]
+    public void LoadedPluginPrintsMerchantCopyAndReturnsFooterBeforeCheque()
+    {
+        PluginContext.Operations = _host;
+        using (var plugin = new DejavooPlugin())
+        {
+            plugin.FooterStorageService.AddPaymentInfo(_order.Id, new PaymentItem(Guid.NewGuid(), new PaymentType("Dejavoo"), 10m), Data(10));
+
+            var footer = _host.PrintCheque(Cheque(_order.Id), _device, new(new(), new())).Single().AfterCheque.Single();
+            Assert.Contains("AUTH10", footer.Markup.ToString());
+            Assert.Contains("MERCHANT COPY", Printed(0));
+            Assert.Empty(_host.PrintCheque(Cheque(Guid.NewGuid()), _device, new(new(), new())).Single().AfterCheque);
+        }
+
+        Assert.Empty(_host.PrintCheque(Cheque(_order.Id), _device, new(new(), new())));
+    }
 }
