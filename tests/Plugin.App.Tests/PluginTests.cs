@@ -38,8 +38,9 @@ public class PluginTests
     private PaymentItem Pay(decimal amount, decimal tip = 0)
     {
         var payment = new PaymentItem(Guid.NewGuid(), new PaymentType("Dejavoo"), amount);
-        _storage.AddPaymentInfo(_order.Id, payment, Data(amount, tip));
-        _printService.TryPrintPaymentReceipt(_order, payment, Data(amount, tip));
+        var data = Data(amount, tip);
+        _storage.AddPaymentInfo(_order.Id, payment, data);
+        _printService.TryPrintPaymentReceipt(_order, payment, data);
         return payment;
     }
 
