@@ -9,6 +9,8 @@ using Plugin.App.Models;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Device;
 using Resto.Front.Api.Data.Device.Tasks;
+using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.Data.Payments;
 using Resto.Front.Api.Data.Print;
 using Serilog;
 
@@ -33,7 +35,7 @@ public class PrintService : IPrintService
         _footerStorageService = footerStorageService;
     }
 
-    public void TryPrintPaymentReceipt(Resto.Front.Api.Data.Orders.IOrder order, Resto.Front.Api.Data.Payments.IPaymentItem payment, DejavooPayData payData)
+    public void TryPrintPaymentReceipt(IOrder order, IPaymentItem payment, DejavooPayData payData)
     {
         try
         {
@@ -57,7 +59,7 @@ public class PrintService : IPrintService
         }
     }
 
-    public void PrintPaymentReceiptForMerchant(Resto.Front.Api.Data.Orders.IOrder order, Resto.Front.Api.Data.Payments.IPaymentItem payment, DejavooPayData payData)
+    public void PrintPaymentReceiptForMerchant(IOrder order, IPaymentItem payment, DejavooPayData payData)
     {
         PrintPaymentReceipt(order, payment, payData,
             (data, element) =>
@@ -71,7 +73,7 @@ public class PrintService : IPrintService
             });
     }
 
-    public void PrintPaymentReceiptForCustomer(Resto.Front.Api.Data.Orders.IOrder order, Resto.Front.Api.Data.Payments.IPaymentItem payment, DejavooPayData payData)
+    public void PrintPaymentReceiptForCustomer(IOrder order, IPaymentItem payment, DejavooPayData payData)
     {
         PrintPaymentReceipt(order, payment, payData,
             (data, element) =>
@@ -130,7 +132,7 @@ public class PrintService : IPrintService
             element.Add(new XElement("line"));
 
             order = _operationService.TryGetOrderById(chequeTask.OrderId);
-            var donations = order?.Donations?.GroupBy(item => item.Type.Name) ?? Enumerable.Empty<IGrouping<string, Resto.Front.Api.Data.Payments.IPaymentItem>>();
+            var donations = order?.Donations?.GroupBy(item => item.Type.Name) ?? Enumerable.Empty<IGrouping<string, IPaymentItem>>();
             foreach (var donation in donations)
             {
                 element.Add(new XElement("pair",
@@ -181,7 +183,7 @@ public class PrintService : IPrintService
         }
     }
 
-    public BeforeDoCheckActionResult GetOrderReceipt(Resto.Front.Api.Data.Orders.IOrder order)
+    public BeforeDoCheckActionResult GetOrderReceipt(IOrder order)
     {
         var element = new XElement("left");
            
@@ -214,7 +216,7 @@ public class PrintService : IPrintService
         TryPrint(document);
     }
 
-    private void PrintPaymentReceipt(Resto.Front.Api.Data.Orders.IOrder order, Resto.Front.Api.Data.Payments.IPaymentItem payment, DejavooPayData payData, Action<DejavooPayData, XElement> beforeGenerator = null, Action<DejavooPayData , XElement> afterGenerator = null)
+    private void PrintPaymentReceipt(IOrder order, IPaymentItem payment, DejavooPayData payData, Action<DejavooPayData, XElement> beforeGenerator = null, Action<DejavooPayData , XElement> afterGenerator = null)
     {
         var element = new XElement("left");
 
