@@ -131,13 +131,12 @@ public class PrintService : IPrintService
 
             element.Add(new XElement("line"));
 
-            order = _operationService.TryGetOrderById(chequeTask.OrderId);
             var donations = order?.Donations?.GroupBy(item => item.Type.Name) ?? Enumerable.Empty<IGrouping<string, IPaymentItem>>();
             foreach (var donation in donations)
             {
                 element.Add(new XElement("pair",
                     new XAttribute("left", donation.Key ?? ""), 
-                    new XAttribute("right", $"${donation.Sum(donation => donation.Sum):F2}")));
+                    new XAttribute("right", $"${donation.Sum(item => item.Sum):F2}")));
             }
 
             foreach (var payment in chequeTask.CardPayments)
@@ -156,7 +155,6 @@ public class PrintService : IPrintService
 
             element.Add(new XElement("line"));
 
-            order = _operationService.TryGetOrderById(chequeTask.OrderId);
             var tipAmount = donations.Sum(donation => donation.Sum(item => item.Sum));
             element.Add(new XElement("pair",
                 new XAttribute("left", "TIP AMT"),
@@ -173,9 +171,7 @@ public class PrintService : IPrintService
                 element.Add(document.Markup);
             }
 
-            var document1 = new Document { Markup = element };
-
-            TryPrint(document1);
+            TryPrint(new Document { Markup = element });
         }
         catch (Exception ex)
         {
