@@ -74,13 +74,12 @@ public class ReceiptFooterStorageService : IReceiptFooterStorageService
                 
             if (values.Count() == 1)
             {
-                var one = values.First();
-                var data1 = values.First().data;
-                if (data1 is not null)
+                var data = values.First().data;
+                if (data is not null)
                 {
                     element.Add(new XElement("line"));
-                    ReceiptHelpers.AddPaymentData(element, order, data1);
-                    ReceiptHelpers.AddTipAreaForManuallySpecifying(element, data1);
+                    ReceiptHelpers.AddPaymentData(element, order, data);
+                    ReceiptHelpers.AddTipAreaForManuallySpecifying(element, data);
                 }
                 
                 return;
